@@ -302,8 +302,7 @@ namespace GaldeTia
         //命名规则
         private void buttonNaming_Click(object sender, RoutedEventArgs e)
         {
-            SyvolioBatchProcessor_2013.Window_BatchProcessor win = new SyvolioBatchProcessor_2013.Window_BatchProcessor();
-            win.ShowDialog();
+            nr.ShowDialog();
         }
 
         private void listBox_MouseDoubleClick(object sender, MouseButtonEventArgs e)
