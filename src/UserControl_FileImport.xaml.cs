@@ -282,7 +282,19 @@ namespace GaldeTia
                         nTmpIndex++;
                     }
 
-                    File.Copy(var.Path, copyFileName);
+                    try
+                    {
+                        File.Copy(var.Path, copyFileName);
+                    }
+                    catch (Exception ex) when (!(ex is ThreadAbortException))
+                    {
+                        //复制失败: 提示并停止导入
+                        Dispatcher.Invoke(new Action(delegate()
+                        {
+                            MessageBox.Show(ex.Message, Application.Current.Resources["string_Nimoscan2013_Software_Name"] as string, MessageBoxButton.OK, MessageBoxImage.Error);
+                        }));
+                        break;
+                    }
                     NameRule.NameConfigHelper._nIndex++;
                 }
 
