@@ -166,8 +166,7 @@ namespace GaldeTia
             Photo pPhoto = listBox.SelectedItem as Photo;
             if (pPhoto != null)
             {
-                Process proc = new Process();
-                proc = Process.Start("mspaint.exe", "\"" + pPhoto.Path + "\"");
+                Process proc = Process.Start("mspaint.exe", "\"" + pPhoto.Path + "\"");
                 proc.WaitForExit();
 
                 //刷新Item图标信息
