@@ -258,7 +258,7 @@ namespace GaldeTia
             {
                 //复制
                 int copyIndex = 1;
-                foreach (Photo var in _photos)
+                foreach (Photo photo in _photos)
                 {
                     //修改进度条
                     Dispatcher.Invoke(new Action(delegate()
@@ -267,23 +267,23 @@ namespace GaldeTia
                         syvolioProgressbar.ProgressValue = copyIndex;
                     }));
 
-                    string strPhotoTypeName = System.IO.Path.GetExtension(var.Path);
-                    string getName = "";
+                    string strPhotoTypeName = System.IO.Path.GetExtension(photo.Path);
+                    string newName = "";
                     Dispatcher.Invoke(new Action(delegate()
                     {
-                        getName = NameRule.NameConfigHelper.GetName(nr.txtCustomizeName.Text, var);
+                        newName = NameRule.NameConfigHelper.GetName(nr.txtCustomizeName.Text, photo);
                     }));
-                    string copyFileName = _mainWinParent._strTreePath + "\\" + getName + NameRule.NameConfigHelper._nIndex.ToString() + strPhotoTypeName;
+                    string copyFileName = _mainWinParent._strTreePath + "\\" + newName + NameRule.NameConfigHelper._nIndex.ToString() + strPhotoTypeName;
                     int nTmpIndex = 1;
                     while (File.Exists(copyFileName))
                     {
-                        copyFileName = _mainWinParent._strTreePath + "\\" + getName + NameRule.NameConfigHelper._nIndex.ToString() + "(" + nTmpIndex.ToString() + ")" + strPhotoTypeName;
+                        copyFileName = _mainWinParent._strTreePath + "\\" + newName + NameRule.NameConfigHelper._nIndex.ToString() + "(" + nTmpIndex.ToString() + ")" + strPhotoTypeName;
                         nTmpIndex++;
                     }
 
                     try
                     {
-                        File.Copy(var.Path, copyFileName);
+                        File.Copy(photo.Path, copyFileName);
                     }
                     catch (Exception ex) when (!(ex is ThreadAbortException))
                     {
